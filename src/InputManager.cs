@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class InputManager : MonoBehaviour {
+    public static bool OnDown { get; private set; }
+    public static bool OnRelease { get; private set; }
+
+    bool m_wasDown;
+    Vector2 m_downPos;
+
+    void Update() {
+        var down = Input.GetMouseButton(0);
+        OnDown = !m_wasDown && down;
+        OnRelease = m_wasDown && !down;
+        m_wasDown = down;
+    }
+
+}
