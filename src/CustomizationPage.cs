@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Builds one button per customization item and runs a scroll-in animation the first time the page
 /// opens.
 /// </summary>
-public class CustomizationPage : UIPage {
+public class CustomizationPage : Popup {
 
     public ScrollRect m_scrollRect;
     public Transform m_buttonParent;

@@ -6,7 +6,7 @@ using System;
 /// <summary>
 /// End-of-run page: a delayed reveal, optional interstitial ads, and a rewarded-video coin bonus.
 /// </summary>
-public class GameOverPage : UIPage
+public class GameOverPage : Popup
 {
 	public Text m_topic;
 	public Transform m_retryButton;

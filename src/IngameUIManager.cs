@@ -15,7 +15,7 @@ public class IngameUIManager : SingletonBehaviour<IngameUIManager>
     public GachaPage GachaPage;
     public SettingsPage SettingsPage;
 	public GameOverPage GameOverPage;
-    public TutorialPage TutorialPage;
+    public Popup TutorialPage;
     public QuitDialog QuitDialog;
 
     public GenericContainer TopButtons;
@@ -107,7 +107,7 @@ public class IngameUIManager : SingletonBehaviour<IngameUIManager>
     /// </summary>
     public void OnSwipe(SwipeInput.Direction dir)
     {
-        if(GameManager.State != GameManager.GameState.PRE_START)
+        if(GameManager.State != GameState.WaitingIgnition)
         {
             return;
         }

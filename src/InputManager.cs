@@ -12,6 +12,8 @@ public class InputManager : MonoBehaviour {
         OnDown = !m_wasDown && down;
         OnRelease = m_wasDown && !down;
         m_wasDown = down;
+        if (OnDown) m_downPos = Input.mousePosition;
+        if (OnRelease) SwipeInput.CheckSwipe(m_downPos, Input.mousePosition);
     }
 
 }

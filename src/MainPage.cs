@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Main menu. Start doubles as a refresh method, and Open calls it again.
 /// </summary>
-public class MainPage : UIPage
+public class MainPage : Popup
 {
     public BestScoreDisplay m_bestScoreDisplay;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class QuitDialog : UIPage
+public class QuitDialog : Popup
 {
     public override void Open()
     {

@@ -153,6 +153,7 @@ public class RocketEffects : SingletonBehaviour<RocketEffects> {
     {
         m_thrusterParent.gameObject.SetActive(false);
         TrailEffectVariables.TrailGlow.SetActive(false);
+        Instantiate(m_rocketPiecePrefab, pos, Quaternion.identity).GetComponent<BlownOutRocketPiece>().Initialize();
 
         //Shake & Flash..
         SingletonBehaviour<CameraFollow>.Instance.Shake(0.7f, 0.97f, 3f);

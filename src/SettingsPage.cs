@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// Settings page with rate, restore purchases and audio controls. The restore flow switches between
 /// four content panels.
 /// </summary>
-public class SettingsPage : UIPage {
+public class SettingsPage : Popup {
 
     public GameObject m_buttonsContent;
     public GameObject m_restoreContent;

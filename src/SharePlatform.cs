@@ -125,14 +125,14 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
     }
 
     /// <summary>
-    /// Time-quota endings get the no-record captions, new records get the record captions, and
+    /// Endings without a record get the no-record captions, new records get the record captions, and
     /// everything else gets the explosion captions.
     /// </summary>
     public void Share()
     {
         string text = string.Empty;
 
-        if(SingletonBehaviour<GameManager>.Instance.EndReason == GameManager.EndSituation.TimeQuota)
+        if(SingletonBehaviour<GameManager>.Instance.EndReason == GameManager.EndSituation.NoRecord)
         {
             text = RandomNoRecordText();
         }

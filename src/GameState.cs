@@ -1,0 +1,6 @@
+public enum GameState {
+	WaitingIgnition,
+	InCountdown,
+	Flying,
+	GameOver
+}

@@ -1,0 +1,21 @@
+// Stands in for PlayerPrefsX, a community helper over the engine's PlayerPrefs: booleans kept as
+// the ints 1 and 0.
+using UnityEngine;
+
+public static class PlayerPrefsX
+{
+    public static void SetBool(string name, bool value)
+    {
+        PlayerPrefs.SetInt(name, value ? 1 : 0);
+    }
+
+    public static bool GetBool(string name)
+    {
+        return PlayerPrefs.GetInt(name) == 1;
+    }
+
+    public static bool GetBool(string name, bool defaultValue)
+    {
+        return PlayerPrefs.HasKey(name) ? GetBool(name) : defaultValue;
+    }
+}
