@@ -53,24 +53,25 @@ namespace UnityEngine
             ResetScriptStatics();
         }
 
+        static Dictionary<FieldInfo, object> s_scriptStatics;
+
+        /// <summary>The scripts' static fields go back to the values they had at the first reset.</summary>
         static void ResetScriptStatics()
         {
+            if (s_scriptStatics != null)
+            {
+                foreach (var pair in s_scriptStatics) pair.Key.SetValue(null, pair.Value);
+                return;
+            }
+            s_scriptStatics = new Dictionary<FieldInfo, object>();
             var stubs = typeof(EngineHost).Assembly;
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (asm == stubs || asm.IsDynamic || !Array.Exists(asm.GetReferencedAssemblies(), a => a.Name == stubs.GetName().Name)) continue;
-                Type[] types;
-                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-                foreach (var type in types)
-                {
-                    if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type) || type.ContainsGenericParameters) continue;
-                    for (var t = type; t != typeof(MonoBehaviour); t = t.BaseType)
-                    {
+                foreach (var type in asm.GetTypes())
+                    for (var t = type; typeof(MonoBehaviour).IsAssignableFrom(type) && !type.ContainsGenericParameters && t != typeof(MonoBehaviour); t = t.BaseType)
                         foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                            if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                        t.TypeInitializer?.Invoke(null, null);
-                    }
-                }
+                            if (!f.IsLiteral && !f.IsInitOnly) s_scriptStatics[f] = f.GetValue(null);
             }
         }
 
@@ -150,6 +151,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c is MonoBehaviour) InitSerialized(c);
             if (c is MonoBehaviour mb) s_behaviours.Add(mb);
             if (c is Rigidbody rb) s_bodies.Add(rb);
             if (c is MonoBehaviour b && InPlay(c.gameObject) && c.gameObject.activeInHierarchy) Enable(b);
@@ -314,6 +316,27 @@ namespace UnityEngine
         static bool IsSerialized(FieldInfo f) =>
             !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
             && (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.DeclaringType.Assembly == typeof(EngineHost).Assembly);
+
+        /// <summary>As the engine's serializer does, a script's serialized arrays, lists, strings and
+        /// serializable classes start empty rather than null.</summary>
+        static void InitSerialized(object target)
+        {
+            for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(target) != null || f.DeclaringType.Assembly == typeof(EngineHost).Assembly) continue;
+                    var type = f.FieldType;
+                    if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                    else if (type == typeof(string)) f.SetValue(target, "");
+                    else if (!typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+                        && (type.IsDefined(typeof(SerializableAttribute), false) || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+                    {
+                        var value = Activator.CreateInstance(type, true);
+                        f.SetValue(target, value);
+                        if (!type.IsGenericType) InitSerialized(value);
+                    }
+                }
+        }
 
         static void CopyFields(object source, object target, Dictionary<object, object> map)
         {

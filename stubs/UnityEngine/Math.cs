@@ -369,6 +369,7 @@ namespace UnityEngine
     {
         private Keyframe[] m_Keys = new Keyframe[0];
 
+        public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public Keyframe[] keys
