@@ -33,7 +33,11 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (var call in m_PersistentCalls.ToArray())
-                if (call.m_Target) call.m_Target.GetType().GetMethod(call.m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(call.m_Target, null);
+                try
+                {
+                    if (call.m_Target) call.m_Target.GetType().GetMethod(call.m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(call.m_Target, null);
+                }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             foreach (var call in Calls().ToArray()) call();
         }
     }
