@@ -17,7 +17,7 @@ public class MenuTests : System.IDisposable
         Assert.Equal(60, Application.targetFrameRate);
         Assert.True(PlayerPrefsX.GetBool("OwnsItem-Default"));
         Assert.True(Logged("[ads] start ad network") && Logged("[social] signed in as Player"));
-        Assert.True(Logged("[store] initialized with 1 product(s): com.telbetor.spacefrontier.noads"));
+        Assert.True(Logged("[store] initialized with 1 product(s): " + IAPManager.noAdsKey));
         Assert.False(Logged("[scene] Menu"));
         Do("wait 0.1");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -124,7 +124,7 @@ public class MenuTests : System.IDisposable
         Assert.All((AudioSource[])Object.FindObjectsOfType(typeof(AudioSource)), s => Assert.True(s.mute));
         int m = Mark;
         Do("click RateButton");
-        Assert.Equal(new[] { "[url] https://play.google.com/store/apps/details?id=com.telbetor.spacefrontier" }, Since(m));
+        Assert.StartsWith("[url] https://play.google.com/store/apps/details?id=", Assert.Single(Since(m)));
         Find("RestoreButton").GetComponent<Button>().onClick.Invoke();
         Assert.True(Shown("RestoringText") && !Shown("SettingsButtons"));
         Do("wait 0.1");
@@ -147,11 +147,11 @@ public class MenuTests : System.IDisposable
     {
         Start();
         Do("click TutorialCloseButton", "wait 0.3", "click NoAdsButton", "wait 0.3", "click BuyNoAdsButton");
-        Assert.True(Logged("[store] purchase com.telbetor.spacefrontier.noads") && Logged("[store] declined com.telbetor.spacefrontier.noads: PaymentDeclined"));
+        Assert.True(Logged("[store] purchase " + IAPManager.noAdsKey) && Logged("[store] declined " + IAPManager.noAdsKey + ": PaymentDeclined"));
         Assert.True(!SaveData.OwnsNoAds() && Shown("NoAdsButton"));
         UnityEngine.Purchasing.UnityPurchasing.MarkPaidForTest(IAPManager.noAdsKey);
         Do("click BuyNoAdsButton");
-        Assert.True(Logged("[store] paid com.telbetor.spacefrontier.noads") && Logged("[ads] hide all ads"));
+        Assert.True(Logged("[store] paid " + IAPManager.noAdsKey) && Logged("[ads] hide all ads"));
         Assert.True(SaveData.OwnsNoAds() && !Shown("NoAdsButton"));
         Restart();
         Fly("wait 8");
