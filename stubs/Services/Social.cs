@@ -168,36 +168,28 @@ namespace GooglePlayGames
 
         public void ShowLeaderboardUI()
         {
-            if (!m_user.authenticated)
-            {
-                EngineHost.Print("social", "leaderboards not shown: not signed in");
-                return;
-            }
-            if (m_scores.Count == 0)
-            {
-                EngineHost.Print("social", "leaderboards: no score kept");
-            }
-            foreach (var entry in m_scores)
-            {
-                EngineHost.Print("social", "leaderboard " + entry.Key + ": " + entry.Value);
-            }
+            var lines = new List<string>();
+            foreach (var entry in m_scores) lines.Add("leaderboard " + entry.Key + ": " + entry.Value);
+            Show("leaderboards", "no score kept", lines);
         }
 
         public void ShowAchievementsUI()
         {
+            var lines = new List<string>();
+            foreach (var entry in m_progress) lines.Add("achievement " + entry.Key + ": " + Text(entry.Value));
+            Show("achievements", "no progress kept", lines);
+        }
+
+        // What a platform screen would list: each kept entry, or that none is kept.
+        private void Show(string screen, string none, List<string> lines)
+        {
             if (!m_user.authenticated)
             {
-                EngineHost.Print("social", "achievements not shown: not signed in");
+                EngineHost.Print("social", screen + " not shown: not signed in");
                 return;
             }
-            if (m_progress.Count == 0)
-            {
-                EngineHost.Print("social", "achievements: no progress kept");
-            }
-            foreach (var entry in m_progress)
-            {
-                EngineHost.Print("social", "achievement " + entry.Key + ": " + Text(entry.Value));
-            }
+            if (lines.Count == 0) lines.Add(screen + ": " + none);
+            foreach (var line in lines) EngineHost.Print("social", line);
         }
 
         private static string Text(double value)
