@@ -30,6 +30,7 @@ public class ScrollingLoopingText : MonoBehaviour
 
         if(m_clone)
         {
+            m_clone.transform.SetParent(null);
             Destroy(m_clone.gameObject);
         }
 

@@ -125,14 +125,14 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
     }
 
     /// <summary>
-    /// Endings without a record get the no-record captions, new records get the record captions, and
-    /// everything else gets the explosion captions.
+    /// Explosions get the no-record captions, new records get the record captions, and landings
+    /// without a record get the explosion captions.
     /// </summary>
     public void Share()
     {
         string text = string.Empty;
 
-        if(SingletonBehaviour<GameManager>.Instance.EndReason == GameManager.EndSituation.NoRecord)
+        if(SingletonBehaviour<GameManager>.Instance.EndReason == GameManager.EndSituation.Explosion)
         {
             text = RandomNoRecordText();
         }

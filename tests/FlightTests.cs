@@ -94,10 +94,14 @@ public class FlightTests : System.IDisposable
     public void Job07_ParachuteOnlyAfterAHighClimb()
     {
         Start();
-        Fly(Late);
+        Fly(Late.Take(10).ToArray());
+        for (int i = 0; i < 1200 && !Logged("[audio] parachuteOpen"); i++) EngineHost.Step();
         Assert.True(Logged("[audio] parachuteOpen") && Count("Parachute(Clone)") == 1);
-        Assert.True(Logged("[social] report progress YOUR_ACHIEVEMENT_ID_PARACHUTE_LAND: 100 (kept 100)"));
-        Assert.True(Find("Parachute(Clone)").transform.position.y < 3f);
+        const string landed = "[social] report progress YOUR_ACHIEVEMENT_ID_PARACHUTE_LAND: 100 (kept 100)";
+        Do("wait 1");
+        Assert.False(Logged(landed));
+        Do("wait 9");
+        Assert.True(Logged(landed) && Find("Parachute(Clone)").transform.position.y < 3f);
         Start();
         Fly(Early);
         Assert.False(Logged("[audio] parachuteOpen") || Count("Parachute(Clone)") > 0);
@@ -149,16 +153,13 @@ public class FlightTests : System.IDisposable
     {
         Start();
         Fly(Late);
-        int m = Mark;
-        Do("click ShareButton");
+        var line = Share();
         var png = File.ReadAllBytes(Path.Combine(Folder, "rocket-screenshot.png"));
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, png.Take(8));
-        var line = Since(m).Single(l => l.StartsWith("[android] startActivity Intent { act=android.intent.action.CHOOSER"));
         Assert.Contains("act=android.intent.action.SEND typ=image/*", line);
         Assert.Contains("android.intent.extra.STREAM=file:///" + Folder + "/rocket-screenshot.png", line);
         Assert.Contains("android.intent.extra.SUBJECT=", line);
-        var records = Enumerable.Range(0, 200).Select(_ => SharePlatform.Instance.RandomNewRecordText()).ToHashSet();
-        Assert.Contains(records, r => line.Contains("android.intent.extra.TEXT=" + r + " #"));
+        Assert.True(CaptionFrom(line, SharePlatform.Instance.RandomNewRecordText));
     }
 
     [Fact]

@@ -74,6 +74,18 @@ static class Game
 
     public static bool LoggedStart(string start, int mark = 0) => Since(mark).Any(l => l.StartsWith(start));
 
+    /// <summary>True when the intent line carries one of the captions that pick gives.</summary>
+    public static bool CaptionFrom(string line, Func<string> pick) =>
+        Enumerable.Range(0, 200).Select(_ => pick()).Distinct().Any(c => line.Contains("android.intent.extra.TEXT=" + c + " #"));
+
+    /// <summary>Clicks ShareButton and returns the send intent's line.</summary>
+    public static string Share()
+    {
+        int m = Mark;
+        Do("click ShareButton");
+        return Since(m).Single(l => l.StartsWith("[android] startActivity Intent { act=android.intent.action.CHOOSER"));
+    }
+
     /// <summary>Run after each test (the classes' Dispose): the game logged no error, other than the expected one.</summary>
     public static void NoErrors() =>
         Xunit.Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("[error]") && !l.StartsWith("[error] Scene 'Tutorial'"));

@@ -99,6 +99,11 @@ public class MenuTests : System.IDisposable
         Do("click GachaCloseButton", "wait 0.3");
         Assert.True(!Shown("GachaContent") && Shown("CustomizationContent") && Shown("MainCamera"));
         Do("click GachaButton", "wait 0.3");
+        for (int i = 0; i < 11; i++) // the same line picked twice in a row would carry its old clone along
+        {
+            Do("click GachaCloseButton", "wait 0.3", "click GachaButton", "wait 0.3");
+            Assert.Equal(2, EngineHost.LiveObjects().Count(g => g.activeInHierarchy && g.name.StartsWith("LoopingLine")));
+        }
         Assert.True(Shown("BuyUp"));
         Assert.Equal("400", Text("GachaPriceText"));
         int m = Mark;

@@ -85,7 +85,7 @@ public class RuleTests : System.IDisposable
     }
 
     [Fact]
-    public void EndReasonAndTopic()
+    public void EndReasonPicksTheTopicAndTheShareCaptions()
     {
         Start();
         PlayerPrefs.SetString("LastUsedItem", "Military");
@@ -93,6 +93,7 @@ public class RuleTests : System.IDisposable
         Fly("wait 8");
         Assert.Equal(GameManager.EndSituation.Explosion, GameManager.Instance.EndReason);
         Assert.Equal("MISSION FAILED!", Text("TopicText"));
+        Assert.True(CaptionFrom(Share(), SharePlatform.Instance.RandomNoRecordText));
         Start();
         SaveData.SaveBestScore(500);
         Restart();
@@ -100,6 +101,7 @@ public class RuleTests : System.IDisposable
         Assert.Equal(GameManager.EndSituation.NoRecord, GameManager.Instance.EndReason);
         Assert.Contains(Text("TopicText"), Constants.SuccessTexts);
         Assert.True(Logged("[audio] normalScore") && !Logged("[audio] newHighscore"));
+        Assert.True(CaptionFrom(Share(), SharePlatform.Instance.RandomExplosionText));
     }
 
     [Fact]

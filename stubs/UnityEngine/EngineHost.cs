@@ -450,7 +450,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 Call("FixedUpdate");
                 s_bodies.RemoveAll(r => r.m_destroyed);
-                foreach (var body in s_bodies.ToArray()) body.Step(Time.fixedDeltaTime);
+                foreach (var body in s_bodies.ToArray()) if (IsLive(body.gameObject)) body.Step(Time.fixedDeltaTime);
             }
             Time.deltaTime = dt;
             Call("Update");

@@ -396,7 +396,6 @@ namespace UnityEngine
     {
         private static System.Random s_Rng = new System.Random();
 
-        public static void InitState(int seed) { s_Rng = new System.Random(seed); }
         internal static void Reset() { s_Rng = new System.Random(Environment.TickCount); }
 
         // Uniform in [0, 1], both ends inclusive.
