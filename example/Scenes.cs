@@ -488,7 +488,7 @@ public static class Scenes
         return ps;
     }
 
-    static Rigidbody Body(GameObject go, bool gravity) => Add<Rigidbody>(go, r => { r.mass = 1f; r.useGravity = gravity; r.isKinematic = false; });
+    static Rigidbody Body(GameObject go, bool gravity) => Add<Rigidbody>(go, r => r.useGravity = gravity);
 
     static Material Paint(Color color) => new Material(Shader.Find("Standard")) { color = color };
 

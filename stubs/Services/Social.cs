@@ -11,7 +11,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -208,13 +207,11 @@ namespace GooglePlayGames
         private sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName { get; private set; } = "";
 
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
-                userName = PlayerName;
-                EngineHost.Print("social", "signed in as " + userName);
+                EngineHost.Print("social", "signed in as " + PlayerName);
                 Answer(callback, true);
             }
         }

@@ -9,7 +9,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, Impulse }
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
     public class Rigidbody : Component
@@ -29,7 +29,6 @@ namespace UnityEngine
                 case ForceMode.Force: m_velocityChange += force * (Time.fixedDeltaTime / mass); break;
                 case ForceMode.Acceleration: m_velocityChange += force * Time.fixedDeltaTime; break;
                 case ForceMode.Impulse: m_velocityChange += force / mass; break;
-                default: m_velocityChange += force; break;
             }
         }
 
@@ -71,7 +70,6 @@ namespace UnityEngine
         bool m_ownsMaterial;
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial { get => m_material; set { m_material = value; m_ownsMaterial = false; } }
         /// <summary>The renderer's own copy: changing it leaves the shared material alone.</summary>
         public Material material
         {
@@ -110,7 +108,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour { }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object { }
 

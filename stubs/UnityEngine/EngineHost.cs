@@ -151,10 +151,11 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is MonoBehaviour) InitSerialized(c);
-            if (c is MonoBehaviour mb) s_behaviours.Add(mb);
             if (c is Rigidbody rb) s_bodies.Add(rb);
-            if (c is MonoBehaviour b && InPlay(c.gameObject) && c.gameObject.activeInHierarchy) Enable(b);
+            if (!(c is MonoBehaviour mb)) return;
+            InitSerialized(mb);
+            s_behaviours.Add(mb);
+            if (InPlay(c.gameObject) && c.gameObject.activeInHierarchy) Enable(mb);
         }
 
         internal static void KeepOnLoad(Object target)

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { WindowsEditor, IPhonePlayer, Android }
 
     public enum KeyCode
     {
@@ -31,7 +31,7 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
         internal static readonly bool[] s_mouse = new bool[3];
         static HashSet<KeyCode> s_keysBefore = new HashSet<KeyCode>(), s_keysNow = new HashSet<KeyCode>();
-        static bool[] s_mouseBefore = new bool[3], s_mouseNow = new bool[3];
+        static bool[] s_mouseNow = new bool[3];
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -39,13 +39,12 @@ namespace UnityEngine
         {
             s_keysBefore = s_keysNow;
             s_keysNow = new HashSet<KeyCode>(s_keys);
-            s_mouseBefore = s_mouseNow;
             s_mouseNow = (bool[])s_mouse.Clone();
         }
         internal static void Reset()
         {
             s_keys.Clear(); s_keysBefore.Clear(); s_keysNow.Clear();
-            Array.Clear(s_mouse, 0, 3); s_mouseBefore = new bool[3]; s_mouseNow = new bool[3];
+            Array.Clear(s_mouse, 0, 3); s_mouseNow = new bool[3];
             mousePosition = Vector3.zero;
         }
 
@@ -53,8 +52,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => s_keysNow.Contains(key) && !s_keysBefore.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !s_keysNow.Contains(key) && s_keysBefore.Contains(key);
         public static bool GetMouseButton(int button) => s_mouseNow[button];
-        public static bool GetMouseButtonDown(int button) => s_mouseNow[button] && !s_mouseBefore[button];
-        public static bool GetMouseButtonUp(int button) => !s_mouseNow[button] && s_mouseBefore[button];
     }
 
     public static class Application
@@ -140,7 +137,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
@@ -148,6 +144,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads at the end of the frame; a name that is not registered is an error.</summary>
         public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
         public static void LoadScene(int sceneBuildIndex) => EngineHost.RequestScene(sceneBuildIndex);
-        public static Scene GetActiveScene() => new Scene { name = EngineHost.SceneName(EngineHost.s_activeScene), buildIndex = EngineHost.s_activeScene };
+        public static Scene GetActiveScene() => new Scene { name = EngineHost.SceneName(EngineHost.s_activeScene), };
     }
 }

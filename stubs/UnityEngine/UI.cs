@@ -25,8 +25,6 @@ namespace UnityEngine.Events
 
         internal void AddPersistent(Object target, string method) => m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = method });
         public void AddListener(UnityAction call) => Calls().Add(call);
-        public void RemoveListener(UnityAction call) => Calls().Remove(call);
-        public void RemoveAllListeners() => Calls().Clear();
         List<UnityAction> Calls() => m_Calls ?? (m_Calls = new List<UnityAction>());
 
         /// <summary>The inspector's listeners first, then those added by code.</summary>
@@ -62,7 +60,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
-    public class EventSystem : MonoBehaviour { public static EventSystem current { get; set; } }
+    public class EventSystem : MonoBehaviour { }
     public class BaseEventData { public BaseEventData(EventSystem eventSystem) { } }
     public class PointerEventData : BaseEventData
     {
