@@ -173,6 +173,7 @@ public static class Scenes
 
         // UI: top buttons and coins
         var canvas = UI("Canvas", null).transform;
+        canvas.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); // a screen-space canvas is centred on the screen
         var ui = canvas.gameObject.AddComponent<IngameUIManager>();
         var topButtons = UI("TopButtons", canvas);
         ui.TopButtons = Add<GenericContainer>(topButtons, g =>

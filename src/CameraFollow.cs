@@ -111,7 +111,7 @@ public class CameraFollow : SingletonBehaviour<CameraFollow>
         float timer = 0f;
         float damp = 1f;
         while (timer < time) {
-            timer += (Time.deltaTime / time);
+            timer += Time.deltaTime;
             damp *= damper;
             float x = UnityEngine.Random.Range(-power, power) * damp;
             float y = UnityEngine.Random.Range(-power, power) * damp;

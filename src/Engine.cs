@@ -184,7 +184,8 @@ public class Engine : MonoBehaviour
 
 
     void Update() {
-        if (transform.position.y < -0.1f) {
+        // An exploded engine (its trail shown) hits the ground through ExplodeSequence instead.
+        if (transform.position.y < -0.1f && !m_blownOutTrail.activeSelf) {
             RocketEffects.Instance.GenerateGenericExplosion(transform.position);
             Destroy(gameObject);
         }

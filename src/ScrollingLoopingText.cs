@@ -67,7 +67,7 @@ public class ScrollingLoopingText : MonoBehaviour
     {
         float height = m_text.rect.height;
 
-        Vector3 startPos = m_text.position;
+        Vector3 startPos = m_text.anchoredPosition;
         float scrollPos = 0;
 
         while(true)

@@ -104,6 +104,7 @@ public class MenuTests : System.IDisposable
             Do("click GachaCloseButton", "wait 0.3", "click GachaButton", "wait 0.3");
             Assert.Equal(2, EngineHost.LiveObjects().Count(g => g.activeInHierarchy && g.name.StartsWith("LoopingLine")));
         }
+        Assert.Equal(0f, Find("LoopingLine").GetComponent<RectTransform>().anchoredPosition.x); // scrolls up the middle
         Assert.True(Shown("BuyUp"));
         Assert.Equal("400", Text("GachaPriceText"));
         int m = Mark;

@@ -60,6 +60,8 @@ public class RuleTests : System.IDisposable
     public void HitRatingThresholdsPausesAndPerfectPitch()
     {
         Start();
+        var camera = SingletonBehaviour<CameraFollow>.Instance;
+        camera.enabled = false; // only the perfect hits' 2 s shakes move the camera now
         var shown = new[] { "Perfect3Text", "Perfect2Text", "Perfect1Text", "GoodText", "PoorText" };
         int m = Mark;
         foreach (var (scale, text) in new[] { (0.02f, "Perfect3Text"), (0.03f, "Perfect2Text"), (0.06f, "Perfect1Text"), (0.09f, "GoodText"), (0.3f, "PoorText"), (0f, "Perfect3Text") })
@@ -71,6 +73,11 @@ public class RuleTests : System.IDisposable
         Assert.Equal(new[] { "[audio] perfectHit", "[audio] perfectHit pitch 1.08", "[audio] perfectHit pitch 1.17", "[audio] perfectHit" }, Since(m).Where(l => l.StartsWith("[audio] perfectHit")));
         Do("wait 1");
         Assert.False(Shown("IndicatorContent"));
+        Do("wait 1");
+        var still = camera.transform.position;
+        Do("wait 0.5");
+        Assert.True(still == camera.transform.position);
+        camera.enabled = true;
         m = Mark;
         Fly();
         foreach (var (below, pause) in new[] { (0.025f, 1f), (0.055f, 0.75f), (0.085f, 0.5f), (0.25f, 0f) })
