@@ -1,4 +1,4 @@
-// FlightTests.cs: jobs 3-11 and 17: launch, stage drops, the two endings, the game over page and what it offers.
+// FlightTests.cs: launch, stage drops, the two endings, the game over page and what it offers.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -11,7 +11,7 @@ public class FlightTests : System.IDisposable
     public void Dispose() => NoErrors();
 
     [Fact]
-    public void Job03_LaunchCountsDownThenFlies()
+    public void LaunchCountsDownThenFlies()
     {
         Start();
         Do("click TutorialCloseButton");
@@ -35,7 +35,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job04_TapDropsTheStageRatesItAndShowsTheScore()
+    public void TapDropsTheStageRatesItAndShowsTheScore()
     {
         Start();
         Fly("wait 3.2", "wait 0.6", "tap");
@@ -51,7 +51,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job05_BurntOutStageExplodesAndPays()
+    public void BurntOutStageExplodesAndPays()
     {
         Start();
         Fly(Late.Take(8).Concat(new[] { "wait 2.2" }).ToArray());
@@ -67,7 +67,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job06_FlightEndsAtThePeakWithARecord()
+    public void FlightEndsAtThePeakWithARecord()
     {
         Start();
         SaveData.SaveBestScore(150);
@@ -91,7 +91,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job07_ParachuteOnlyAfterAHighClimb()
+    public void ParachuteOnlyAfterAHighClimb()
     {
         Start();
         Fly(Late.Take(10).ToArray());
@@ -109,7 +109,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job08_RewardedVideoPaysOnceThenFails()
+    public void RewardedVideoPaysOnceThenFails()
     {
         Start();
         Fly("wait 8");
@@ -128,7 +128,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job09_RetryReloadsThroughTheLoadingScreenAndMenuLoadsAtOnce()
+    public void RetryReloadsThroughTheLoadingScreenAndMenuLoadsAtOnce()
     {
         Start();
         Fly(Late);
@@ -149,7 +149,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job10_ShareWritesThePngAndSendsIt()
+    public void ShareWritesThePngAndSendsIt()
     {
         Start();
         Fly(Late);
@@ -163,7 +163,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job11_FacebookOpensTheAppOrTheWebPage()
+    public void FacebookOpensTheAppOrTheWebPage()
     {
         Start(packages: "com.android.chrome,com.facebook.katana");
         Fly("wait 8");
@@ -176,7 +176,7 @@ public class FlightTests : System.IDisposable
     }
 
     [Fact]
-    public void Job17_ScoresAndAchievementsAreReportedAndShown()
+    public void ScoresAndAchievementsAreReportedAndShown()
     {
         Start();
         Fly(Late);

@@ -1,4 +1,4 @@
-// MenuTests.cs: jobs 1, 2, 12-16 and 18-23: boot, the menu and its pages, keys, scene calls and dressing.
+// MenuTests.cs: boot, the menu and its pages, keys, scene calls and dressing.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,7 +11,7 @@ public class MenuTests : System.IDisposable
     public void Dispose() => NoErrors();
 
     [Fact]
-    public void Job01_BootStartsTheServicesThenLoadsTheGame()
+    public void BootStartsTheServicesThenLoadsTheGame()
     {
         Start(wait: "1.45");
         Assert.Equal(60, Application.targetFrameRate);
@@ -25,7 +25,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job02_MainMenuShowsScoreCoinsAndPrice()
+    public void MainMenuShowsScoreCoinsAndPrice()
     {
         Start();
         Assert.Equal("0", Text("BestScoreText"));
@@ -45,7 +45,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job12_AddPieceBuysATallerRocket()
+    public void AddPieceBuysATallerRocket()
     {
         Start();
         SaveData.SaveCoinAmount(350);
@@ -64,7 +64,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job13_CustomizationPageChoosesAnOwnedLook()
+    public void CustomizationPageChoosesAnOwnedLook()
     {
         Start();
         PlayerPrefsX.SetBool("OwnsItem-Retro", true);
@@ -89,7 +89,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job14_PrizeWheelDrawsAndEquipsALockedLook()
+    public void PrizeWheelDrawsAndEquipsALockedLook()
     {
         Start();
         SaveData.SaveCoinAmount(400);
@@ -122,7 +122,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job15_SettingsAudioRateAndRestore()
+    public void SettingsAudioRateAndRestore()
     {
         Start();
         Do("click TutorialCloseButton", "click SettingsButton", "wait 0.3", "click AudioButton");
@@ -149,7 +149,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job16_NoAdsPurchaseOnlyWhenPaid()
+    public void NoAdsPurchaseOnlyWhenPaid()
     {
         Start();
         Do("click TutorialCloseButton", "wait 0.3", "click NoAdsButton", "wait 0.3", "click BuyNoAdsButton");
@@ -166,7 +166,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job18_BackKeyOpensTheQuitDialogThenQuits()
+    public void BackKeyOpensTheQuitDialogThenQuits()
     {
         Start();
         Do("click TutorialCloseButton", "key Escape");
@@ -176,7 +176,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job19_TutorialOnTheFirstStartOnly()
+    public void TutorialOnTheFirstStartOnly()
     {
         Start();
         Assert.True(Shown("TutorialText"));
@@ -189,7 +189,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job20_PopupOpensAndClosesThroughTheStack()
+    public void PopupOpensAndClosesThroughTheStack()
     {
         Start();
         Do("click TutorialCloseButton", "wait 0.3", "click NoAdsButton");
@@ -201,7 +201,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job21_ShortcutKeys()
+    public void ShortcutKeys()
     {
         Start(RuntimePlatform.WindowsEditor);
         Do("key M", "wait 3");
@@ -222,7 +222,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job22_SceneCallsGoThroughTheLoadingScreen()
+    public void SceneCallsGoThroughTheLoadingScreen()
     {
         Start();
         SaveData.SaveCoinAmount(50);
@@ -248,7 +248,7 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void Job23_SceneDressing()
+    public void SceneDressing()
     {
         Start();
         Assert.Equal(1, new[] { "EnvironmentDay", "EnvironmentDusk", "EnvironmentNight" }.Count(Shown));

@@ -1,4 +1,4 @@
-// RuleTests.cs: the rules the jobs rest on, related cases grouped: prices and coins, saved data, hit
+// RuleTests.cs: the rules the game rests on, related cases grouped: prices and coins, saved data, hit
 // ratings, end reasons, the back key, the popup stack, the prize draws and the draw button.
 using System.Linq;
 using UnityEngine;
