@@ -26,10 +26,10 @@ public class GameManager : SingletonBehaviour<GameManager> {
     }
 
     void Update() {
-        m_previousScore = Mathf.Max(m_previousScore, (int)(Rocket.Instance.transform.position.y * 3));
+        m_previousScore = Mathf.Max(m_previousScore, (int)(Rocket.Instance.transform.position.y * Constants.ScoreModifier));
 
         if (!m_peakAchieved) {
-            if (m_previousScore > Rocket.Instance.transform.position.y * 3) {
+            if (m_previousScore > Rocket.Instance.transform.position.y * Constants.ScoreModifier) {
                 m_peakAchieved = true;
                 SaveData.SaveBestScore(Score);
                 IngameUIManager.Instance.OnPeakAchieved();

@@ -300,20 +300,20 @@ public class Rocket : SingletonBehaviour<Rocket> {
             // A smaller remaining scale at the moment of the tap counts as better timing. The
             // tiers are below 0.03, 0.06 and 0.09, and better tiers give a longer pause before the
             // next stage starts.
-            if (Engine.Scale < 0.03f)
+            if (Engine.Scale < Constants.PerfectScale3)
             {
                 SingletonBehaviour<RocketEffects>.Instance.PlayPerfectParticle(RocketEffects.PerfectParticle.Perfect3);
-                pauseTime = 1f;
+                pauseTime = Constants.PerfectPauseTime3;
             }
-            else if (Engine.Scale < 0.06f)
+            else if (Engine.Scale < Constants.PerfectScale2)
             {
                 SingletonBehaviour<RocketEffects>.Instance.PlayPerfectParticle(RocketEffects.PerfectParticle.Perfect2);
-                pauseTime = 0.75f;
+                pauseTime = Constants.PerfectPauseTime2;
             }
-            else if (Engine.Scale < 0.09f)
+            else if (Engine.Scale < Constants.PerfectScale1)
             {
                 SingletonBehaviour<RocketEffects>.Instance.PlayPerfectParticle(RocketEffects.PerfectParticle.Perfect1);
-                pauseTime = 0.5f;
+                pauseTime = Constants.PerfectPauseTime1;
             }
 
             Engine.Use();
@@ -421,12 +421,12 @@ public class Rocket : SingletonBehaviour<Rocket> {
 
         //Fly
 
-        RB.AddForce(transform.forward.normalized * CurrentThrust * 0.01f, ForceMode.Force);
+        RB.AddForce(transform.forward.normalized * CurrentThrust * Constants.ForceModifier, ForceMode.Force);
     }
 
     void Update()
     {
-        if (Engine.Scale < 0.03f && GameManager.State == GameState.Flying && m_debugHighscoreTestMode)
+        if (Engine.Scale < Constants.PerfectScale3 && GameManager.State == GameState.Flying && m_debugHighscoreTestMode)
         {
             ThrustBoost();
         }

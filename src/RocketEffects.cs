@@ -284,9 +284,9 @@ public class RocketEffects : SingletonBehaviour<RocketEffects> {
     {
         SetBasicFlameScale(0f);
 
-        if (type == PerfectParticle.Perfect1) StartCoroutine(PlayParticleThenStop(FlameEffectVariables.ParticlePerfect1, 0.5f));
-        else if (type == PerfectParticle.Perfect2) StartCoroutine(PlayParticleThenStop(FlameEffectVariables.ParticlePerfect2, 0.75f));
-        else if (type == PerfectParticle.Perfect3) StartCoroutine(PlayParticleThenStop(FlameEffectVariables.ParticlePerfect3, 1f));
+        if (type == PerfectParticle.Perfect1) StartCoroutine(PlayParticleThenStop(FlameEffectVariables.ParticlePerfect1, Constants.PerfectPauseTime1));
+        else if (type == PerfectParticle.Perfect2) StartCoroutine(PlayParticleThenStop(FlameEffectVariables.ParticlePerfect2, Constants.PerfectPauseTime2));
+        else if (type == PerfectParticle.Perfect3) StartCoroutine(PlayParticleThenStop(FlameEffectVariables.ParticlePerfect3, Constants.PerfectPauseTime3));
     }
 
     IEnumerator PlayParticleThenStop(ParticleSystem ps, float delay)

@@ -35,7 +35,7 @@ public static class SaveData {
     }
 
     public static int GetCoinAmount() {
-        return PlayerPrefs.GetInt("CoinAmount", 0);
+        return PlayerPrefs.GetInt("CoinAmount", Constants.StartCoinAmount);
     }
 
     public static void SaveNoAds() {

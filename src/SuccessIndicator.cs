@@ -36,7 +36,7 @@ public class SuccessIndicator : SingletonBehaviour<SuccessIndicator>
 
         // Every perfect after the first in a row raises the pitch by about 1/12. For example, the
         // third perfect in a row plays at about 1.167.
-        if(scale < 0.09f)
+        if(scale < Constants.PerfectScale1)
         {
             if(m_perfectsInRow >= 1)
             {
@@ -47,13 +47,13 @@ public class SuccessIndicator : SingletonBehaviour<SuccessIndicator>
 
             m_perfectsInRow++;
 
-            if(scale < 0.03f)
+            if(scale < Constants.PerfectScale3)
             {
                 m_textPerfect3.SetActive(true);
                 SingletonBehaviour<AudioManager>.Instance.PlaySFX(SingletonBehaviour<AudioManager>.Instance.Clips.perfect03, 0.75f, 1f);
                 SingletonBehaviour<CameraFollow>.Instance.Shake(0.5f, 0.95f, 2);
             }
-            else if(scale < 0.06f)
+            else if(scale < Constants.PerfectScale2)
             {
                 m_textPerfect2.SetActive(true);
                 SingletonBehaviour<AudioManager>.Instance.PlaySFX(SingletonBehaviour<AudioManager>.Instance.Clips.perfect02, 0.75f, 1f);
