@@ -11,8 +11,6 @@ class CheckInstalledApps  {
 
 	public static int FBAppInstalled() {
 
-		int o = 0;
-		o = isFBInstalled ();
-		return o;
+		return isFBInstalled ();
 	}
 }

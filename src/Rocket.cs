@@ -109,7 +109,7 @@ public class Rocket : SingletonBehaviour<Rocket> {
         // stage.
         for (int i = SaveData.GetEngineCount()-1; i >= 0; i--)
         {
-            GameObject engineGO = Instantiate(EngineSetup[i].gameObject, Vector3.zero, Quaternion.identity ) as GameObject;
+            GameObject engineGO = Instantiate(EngineSetup[i].gameObject, Vector3.zero, Quaternion.identity );
             Engine engine = engineGO.GetComponent<Engine>();
             engine.transform.parent = transform;
             Engines.Add(engine);
@@ -123,7 +123,7 @@ public class Rocket : SingletonBehaviour<Rocket> {
             // Bottom stages read the curve near 1 and the top stage reads it at 0. For example,
             // with 5 engines the curve is sampled at 0.75, 0.5, 0.25 and 0 after the first stage.
             // With only one engine this divides by zero.
-            engine.m_scaleTime = ScaleTimeCurve.Evaluate(1f - (float)pieceCounter / (float)(engineCount - 1));
+            engine.m_scaleTime = ScaleTimeCurve.Evaluate(1f - (float)pieceCounter / (engineCount - 1));
 
             colorIndex++;
             if (colorIndex >= item.EngineColors.Length) colorIndex = 0;
@@ -139,7 +139,7 @@ public class Rocket : SingletonBehaviour<Rocket> {
         }
         if (m_engineTop) Destroy(m_engineTop);
 
-        m_engineTop = Instantiate(EngineTopPrefab.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+        m_engineTop = Instantiate(EngineTopPrefab.gameObject, Vector3.zero, Quaternion.identity);
         EngineTop = m_engineTop.GetComponent<EngineTop>();
         m_engineTop.transform.parent = transform;
         // pieceCounter ends up as the index of the topmost engine, so the cap sits on top of it.

@@ -96,7 +96,7 @@ public class RocketEffects : SingletonBehaviour<RocketEffects> {
 
     public void InstantiateTutorialObj(Vector3 pos)
     {
-        m_tutorialObject = Instantiate(m_tutorialPrefab.gameObject, pos, Quaternion.identity) as GameObject;
+        m_tutorialObject = Instantiate(m_tutorialPrefab.gameObject, pos, Quaternion.identity);
         m_tutorialObject.transform.parent = Rocket.Instance.transform;
     }
 
@@ -179,7 +179,7 @@ public class RocketEffects : SingletonBehaviour<RocketEffects> {
         int count = 15;
         for(int i = 0; i < count; i++)
         {
-            GameObject generic = Instantiate(m_rocketExplosionPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject generic = Instantiate(m_rocketExplosionPrefab, Vector3.zero, Quaternion.identity);
             var effect = generic.GetComponent<ExplosionEffect>();
             m_engineExplosions.Add(effect);
             effect.Initialize();
@@ -204,7 +204,7 @@ public class RocketEffects : SingletonBehaviour<RocketEffects> {
         int count = 30;
         for (int i = 0; i < count; i++)
         {
-            GameObject generic = Instantiate(m_explosionPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject generic = Instantiate(m_explosionPrefab, Vector3.zero, Quaternion.identity);
             var effect = generic.GetComponent<ExplosionEffect>();
             m_genericExplosions.Add(effect);
             effect.Initialize();
