@@ -125,8 +125,8 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
     }
 
     /// <summary>
-    /// Explosions get the no-record captions, new records get the record captions, and landings
-    /// without a record get the explosion captions.
+    /// Explosions get the explosion captions, new records get the record captions, and landings
+    /// without a record get the no-record captions.
     /// </summary>
     public void Share()
     {
@@ -134,7 +134,7 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
 
         if(SingletonBehaviour<GameManager>.Instance.EndReason == GameManager.EndSituation.Explosion)
         {
-            text = RandomNoRecordText();
+            text = RandomExplosionText();
         }
         else if(SingletonBehaviour<GameManager>.Instance.EndReason == GameManager.EndSituation.NewRecord)
         {
@@ -142,7 +142,7 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
         }
         else
         {
-            text = RandomExplosionText();
+            text = RandomNoRecordText();
         }
 
         text += " #SpaceFrontier";
@@ -169,7 +169,7 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
         return records[random];
     }
 
-    public string RandomNoRecordText()
+    public string RandomExplosionText()
     {
         string[] texts = new string[]
         {
@@ -187,7 +187,7 @@ public class SharePlatform : SingletonBehaviour<SharePlatform>
         return texts[random];
     }
 
-    public string RandomExplosionText()
+    public string RandomNoRecordText()
     {
         string[] texts = new string[]
         {

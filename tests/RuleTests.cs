@@ -100,7 +100,7 @@ public class RuleTests : System.IDisposable
         Fly("wait 8");
         Assert.Equal(GameManager.EndSituation.Explosion, GameManager.Instance.EndReason);
         Assert.Equal("MISSION FAILED!", Text("TopicText"));
-        Assert.True(CaptionFrom(Share(), SharePlatform.Instance.RandomNoRecordText));
+        Assert.True(CaptionFrom(Share(), SharePlatform.Instance.RandomExplosionText));
         Start();
         SaveData.SaveBestScore(500);
         Restart();
@@ -108,7 +108,7 @@ public class RuleTests : System.IDisposable
         Assert.Equal(GameManager.EndSituation.NoRecord, GameManager.Instance.EndReason);
         Assert.Contains(Text("TopicText"), Constants.SuccessTexts);
         Assert.True(Logged("[audio] normalScore") && !Logged("[audio] newHighscore"));
-        Assert.True(CaptionFrom(Share(), SharePlatform.Instance.RandomExplosionText));
+        Assert.True(CaptionFrom(Share(), SharePlatform.Instance.RandomNoRecordText));
     }
 
     [Fact]
