@@ -361,9 +361,8 @@ public class Rocket : SingletonBehaviour<Rocket> {
         //If the current flight height is larger than the previous one
         m_previousScore = Mathf.Max(m_previousScore, (int)transform.position.y);
         
-        // True when the current height is below the recorded peak, so in practice it means the
-        // rocket is falling rather than climbing.
-        bool ascending = m_previousScore > transform.position.y;
+        // True when the current height is below the recorded peak.
+        bool falling = m_previousScore > transform.position.y;
 
         if(GameManager.State == GameState.GameOver)
         {
@@ -382,7 +381,7 @@ public class Rocket : SingletonBehaviour<Rocket> {
             if(!m_ejectAudioPlayed && HasReachedParachuteAltitude)
             {
                 //Parachute open audio
-                if(transform.position.y < 130 && ascending)
+                if(transform.position.y < 130 && falling)
                 {
                     m_ejectAudioPlayed = true;
                     SingletonBehaviour<AudioManager>.Instance.PlaySFX(SingletonBehaviour<AudioManager>.Instance.Clips.preParachute);
