@@ -18,7 +18,7 @@ public class ButtonAddPiece : MonoBehaviour {
     /// Public because AddPiece calls it again to refresh the price and colours after a purchase.
     /// </summary>
     public void Start() {
-        if (SaveData.GetEngineCount() >= 14) {
+        if (SaveData.GetEngineCount() >= Rocket.MaxEngineCount) {
             gameObject.SetActive(false);
             return;
         }

@@ -48,14 +48,14 @@ public class CameraFollow : SingletonBehaviour<CameraFollow>
         else if (GameManager.State == GameState.GameOver) {
             if (!m_ended) {
                 m_lookAtTarget.x = Mathf.Clamp(
-                GameManager.Instance.Score * 0.22f / 3f,
+                GameManager.Instance.Score * 0.22f / Constants.ScoreModifier,
                 0f,
                 65f);
-                m_lookAtTarget.y = (GameManager.Instance.Score / 3f) * 0.7f + 5f;
+                m_lookAtTarget.y = (GameManager.Instance.Score / Constants.ScoreModifier) * 0.7f + 5f;
                 m_lookAtTarget.z = 7f;
-                m_moveTarget.y = (GameManager.Instance.Score * 0.3f) / 3f;
+                m_moveTarget.y = (GameManager.Instance.Score * 0.3f) / Constants.ScoreModifier;
                 m_moveTarget.y = Mathf.Clamp(m_moveTarget.y, 3f, float.PositiveInfinity);
-                m_moveTarget.z = -(GameManager.Instance.Score * 3f / 3f) - 20f;
+                m_moveTarget.z = -(GameManager.Instance.Score * 3f / Constants.ScoreModifier) - 20f;
                 m_moveTarget.z = Mathf.Clamp(m_moveTarget.z, float.NegativeInfinity, 65f);
                 m_ended = true;
             }

@@ -14,7 +14,7 @@ public class HighscoreMarker : SingletonBehaviour<HighscoreMarker> {
 
         var pos = transform.position;
         pos.x = -100;
-        pos.y = score / 3f;
+        pos.y = score / Constants.ScoreModifier;
         transform.position = pos;
 
         //Start moving

@@ -27,7 +27,7 @@ public class MainPage : Popup
 
         // Engines are capped at 14. Below the cap, the price is shown only when the player cannot
         // afford it.
-        if(SaveData.GetEngineCount() < 14)
+        if(SaveData.GetEngineCount() < Rocket.MaxEngineCount)
         {
             m_nextPiecePriceText.text = ResourceManager.GetNextPiecePrice().ToString();
 
